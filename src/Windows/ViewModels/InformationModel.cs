@@ -1,0 +1,89 @@
+namespace Unosquare.FFME.Windows.ViewModels;
+
+using Common;
+using CommunityToolkit.Mvvm.ComponentModel;
+using System.Timers;
+
+/// <summary>
+/// Provides access to the currently opened media details.
+/// </summary>
+internal sealed partial class InformationModel : ObservableObject
+{
+    /// <summary>
+    /// Generated as the observable FrameRate property; nothing in this class assigns it, so it
+    /// keeps its default of zero.
+    /// </summary>
+    [ObservableProperty]
+    private double m_frameRate;
+
+    [ObservableProperty]
+    private long m_videoBitRate;
+
+    [ObservableProperty]
+    private long m_audioBitRate;
+
+    [ObservableProperty]
+    private MediaElement m_media;
+
+    [ObservableProperty]
+    private StreamInfo m_videoStream;
+
+    [ObservableProperty]
+    private StreamInfo m_audioStream;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="InformationModel"/> class.
+    /// </summary>
+    public InformationModel()
+    {
+        // The handler is attached to a static event, so the manager holds this instance alive
+        // until the handler is removed.
+        MediaManager.OnMediaChanged += MediaManager_OnMediaChanged;
+    }
+
+    /// <summary>
+    /// Finalizes an instance of the <see cref="InformationModel"/> class.
+    /// </summary>
+    ~InformationModel()
+    {
+        MediaManager.OnMediaChanged -= MediaManager_OnMediaChanged;
+    }
+
+    /// <summary>
+    /// Signature matches a timer Elapsed handler, but the body reads neither argument, so passing
+    /// nulls is allowed.
+    /// </summary>
+    private void UpdateDynamicProperties(object sender, ElapsedEventArgs args)
+    {
+        if (VideoStream is not null)
+        {
+            VideoBitRate = VideoStream.BitRate;
+        }
+
+        if (AudioStream is not null)
+        {
+            AudioBitRate = AudioStream.BitRate;
+        }
+    }
+
+    private void MediaManager_OnMediaChanged(MediaOpenedEventArgs args)
+    {
+        if (MediaManager.SelectedMedia is null)
+        {
+            Media = null;
+            // Both streams are cleared together so the bit rates below keep their last values
+            // instead of reading a stale stream.
+            VideoStream = AudioStream = null;
+        }
+        else
+        {
+            Media = MediaManager.SelectedMedia;
+            VideoStream = MediaManager.SelectedMedia.VideoStream;
+            AudioStream = MediaManager.SelectedMedia.AudioStream;
+        }
+
+        // Copies the current stream bit rates right after selection changes; with no media both
+        // checks fail and nothing is set.
+        UpdateDynamicProperties(null, null);
+    }
+}

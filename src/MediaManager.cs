@@ -14,7 +14,6 @@ namespace Unosquare.FFME
     using System.Windows;
     using System.Windows.Controls;
     using Windows;
-    using Windows.Manager;
 
     /// <summary>
     /// The core media element controlling near everything in this library.

@@ -175,7 +175,7 @@ namespace Unosquare.FFME
             Constants.FormatMpegtsUdp => Constants.RawFormatMpegtsUdp,
             Constants.FormatRtspOverTcp => Constants.RawFormatRtspOverTcp,
             Constants.FormatRtspOverUdp => Constants.RawFormatRtspOverUdp,
-            Constants.FormatRtmpLive => throw new NotImplementedException("Raw version of RTMP Live format is not provided."),
+            Constants.FormatRtmpLive => Constants.RawFormatRtmpLive,
             Constants.FormatAuto => Constants.RawFormatAsIs,
             _ => null,
         };
@@ -290,13 +290,11 @@ namespace Unosquare.FFME
                     break;
 
                 case Constants.FormatRtspOverTcp:
-                    // Both RTSP raw formats are "rtsp", so the TCP and UDP transports are told
-                    // apart here only by the Format key.
-                    result.Add("rtsp_transport", Constants.RawFormatRtspOverTcp);
+                    result.Add("rtsp_transport", "tcp");
                     break;
 
                 case Constants.FormatRtspOverUdp:
-                    result.Add("rtsp_transport", Constants.RawFormatRtspOverUdp);
+                    result.Add("rtsp_transport", "udp");
                     break;
 
                 case Constants.FormatRtspMulticast:
@@ -383,8 +381,7 @@ namespace Unosquare.FFME
             if (Format == Constants.FormatAuto)
                 return true;
 
-            // Can throw NotImplementedException when the format is RTMP live. RTSP over TCP and
-            // over UDP map to the same raw value, so either one matches "rtsp".
+            // RTSP over TCP and over UDP map to the same raw value, so either one matches "rtsp".
             var rawFormat = this.GetRawFormat();
 
             if (rawFormat == null)

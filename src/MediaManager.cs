@@ -258,7 +258,7 @@ namespace Unosquare.FFME
                     throw new ArgumentNullException("uri & options.Address");
             }
             else if (string.IsNullOrWhiteSpace(options.Address))
-                options.Address ??= uri.ToString();
+                options.Address = uri.ToString();
 
             var media = SelectedMedia;
             if (!OptionsBuffer.TryAdd(media, options))

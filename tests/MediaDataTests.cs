@@ -42,6 +42,7 @@ public class MediaDataTests
     [InlineData(FormatMpegtsSrt, RawFormatMpegtsSrt)]
     [InlineData(FormatRtspOverTcp, "rtsp")]
     [InlineData(FormatRtspOverUdp, "rtsp")]
+    [InlineData(FormatRtmpLive, RawFormatRtmpLive)]
     [InlineData(FormatAuto, RawFormatAsIs)]
     [InlineData(FormatRtspMulticast, null)]
     [InlineData("unknown", null)]

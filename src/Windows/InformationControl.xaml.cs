@@ -3,12 +3,14 @@ namespace Unosquare.FFME.Windows;
 using Interfaces;
 using System.Windows.Controls;
 using System.Windows;
+using ViewModels;
 
 public sealed partial class InformationControl : UserControl, IInformationControl
 {
     public InformationControl()
     {
         InitializeComponent();
+        DataContext = new InformationModel();
         // Registers this panel so MediaManager.InfoVisibility can show, hide and read it.
         IInformationControl.Attach(this);
     }

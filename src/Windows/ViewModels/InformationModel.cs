@@ -10,8 +10,7 @@ using System.Timers;
 internal sealed partial class InformationModel : ObservableObject
 {
     /// <summary>
-    /// Generated as the observable FrameRate property; nothing in this class assigns it, so it
-    /// keeps its default of zero.
+    /// Generated as the observable FrameRate property; taken from the manager every second.
     /// </summary>
     [ObservableProperty]
     private double m_frameRate;
@@ -31,6 +30,8 @@ internal sealed partial class InformationModel : ObservableObject
     [ObservableProperty]
     private StreamInfo m_audioStream;
 
+    private readonly Timer m_updateTimer = new(1000d);
+
     /// <summary>
     /// Initializes a new instance of the <see cref="InformationModel"/> class.
     /// </summary>
@@ -39,6 +40,8 @@ internal sealed partial class InformationModel : ObservableObject
         // The handler is attached to a static event, so the manager holds this instance alive
         // until the handler is removed.
         MediaManager.OnMediaChanged += MediaManager_OnMediaChanged;
+        m_updateTimer.Elapsed += UpdateDynamicProperties;
+        m_updateTimer.Start();
     }
 
     /// <summary>
@@ -55,6 +58,8 @@ internal sealed partial class InformationModel : ObservableObject
     /// </summary>
     private void UpdateDynamicProperties(object sender, ElapsedEventArgs args)
     {
+        FrameRate = MediaManager.Instance.FrameRate;
+
         if (VideoStream is not null)
         {
             VideoBitRate = VideoStream.BitRate;

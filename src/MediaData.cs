@@ -175,6 +175,7 @@ namespace Unosquare.FFME
             Constants.FormatMpegtsUdp => Constants.RawFormatMpegtsUdp,
             Constants.FormatRtspOverTcp => Constants.RawFormatRtspOverTcp,
             Constants.FormatRtspOverUdp => Constants.RawFormatRtspOverUdp,
+            Constants.FormatRtspMulticast => Constants.RawFormatRtspMulticast,
             Constants.FormatRtmpLive => Constants.RawFormatRtmpLive,
             Constants.FormatAuto => Constants.RawFormatAsIs,
             _ => null,
@@ -298,7 +299,7 @@ namespace Unosquare.FFME
                     break;
 
                 case Constants.FormatRtspMulticast:
-                    result.Add("rtsp_transport", Constants.RawFormatRtspMulticast);
+                    result.Add("rtsp_transport", "udp_multicast");
                     break;
 
                 case Constants.FormatMpegtsUdp:
@@ -381,7 +382,7 @@ namespace Unosquare.FFME
             if (Format == Constants.FormatAuto)
                 return true;
 
-            // RTSP over TCP and over UDP map to the same raw value, so either one matches "rtsp".
+            // RTSP over TCP, over UDP and multicast map to the same raw value, so any one matches "rtsp".
             var rawFormat = this.GetRawFormat();
 
             if (rawFormat == null)
@@ -421,7 +422,7 @@ namespace Unosquare.FFME
             public const string RawFormatMpegtsSrt = "srt";
             public const string RawFormatRtspOverTcp = "rtsp";
             public const string RawFormatRtspOverUdp = "rtsp";
-            public const string RawFormatRtspMulticast = "udp_multicast";
+            public const string RawFormatRtspMulticast = "rtsp";
             public const string RawFormatRtmpLive = "live_flv";
 
             /// <summary>

@@ -55,7 +55,8 @@ namespace Unosquare.FFME
             DataUpdateTimer.Interval = TimeSpan.FromSeconds(1);
             DataUpdateTimer.Tick += DataUpdateTimer_Tick;
             DataUpdateTimer.Stop();
-            ReloadTimer.Elapsed += ReloadTimer_MediaReloadCallback;
+            // The timer elapses on a pool thread; the reload runs on the dispatcher with the rest of the manager.
+            ReloadTimer.Elapsed += (sender, args) => DataUpdateTimer.Dispatcher.InvokeAsync(() => ReloadTimer_MediaReloadCallback(sender, args));
             ReloadTimer.Stop();
         }
 
@@ -299,7 +300,7 @@ namespace Unosquare.FFME
                 if (data.CompareFormats(item.Key))
                     await item.Key.ChangeMedia();
                 else
-                    await Open(item.Key.Source, data);
+                    await item.Key.Open(item.Key.Source);
             }
         }
 
@@ -501,7 +502,7 @@ namespace Unosquare.FFME
                     m_instance.FrameRate = m_FrameCount * frequency;
 
                     m_instance.AudioBitRate = AudioBitRateBuffer.Count <= 0 ? 0 :
-                        AudioBitRateBuffer.Average() * frequency;
+                        AudioBitRateBuffer.Sum() * frequency;
                     m_instance.DroppedFrameCount = m_LastPictureNumber - (m_TotalFrameCount + m_FrameCount);
 
                     var buffer = VideoBitRateBuffer.Count > 0 ? VideoBitRateBuffer.Average() * frequency : 0d;
@@ -594,7 +595,7 @@ namespace Unosquare.FFME
                 return;
             }
 
-            args.Configuration.GlobalOptions.FlagNoBuffer = true;
+            args.Configuration.GlobalOptions.FlagNoBuffer = m_UseNoBufferMode;
 
             var filteredOptions = args.Configuration.PrivateOptions;
             var extractedOptions = mediaData.PackInDictionary();
@@ -669,7 +670,9 @@ namespace Unosquare.FFME
             {
                 if (program.Streams[iterator].CodecType == type)
                 {
-                    return program.Streams[iterator];
+                    var stream = program.Streams[iterator];
+                    iterator = stream.StreamIndex;
+                    return stream;
                 }
 
                 iterator = iterator + 1;
@@ -700,6 +703,7 @@ namespace Unosquare.FFME
                 return;
 
             AllMediaInternal.Remove(element);
+            OptionsBuffer.Remove(element);
 
             SelectedMedia = AllMediaInternal?.Count == 0 ?
                 null : AllMediaInternal[AllMediaInternal.Count - 1];

@@ -44,7 +44,7 @@ public class MediaDataTests
     [InlineData(FormatRtspOverUdp, "rtsp")]
     [InlineData(FormatRtmpLive, RawFormatRtmpLive)]
     [InlineData(FormatAuto, RawFormatAsIs)]
-    [InlineData(FormatRtspMulticast, null)]
+    [InlineData(FormatRtspMulticast, "rtsp")]
     [InlineData("unknown", null)]
     public void GetRawFormat_MapsFormatNames(string format, string expected)
         => Assert.Equal(expected, MediaData.GetRawFormat(format));

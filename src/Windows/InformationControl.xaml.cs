@@ -10,14 +10,18 @@ public sealed partial class InformationControl : UserControl, IInformationContro
     public InformationControl()
     {
         InitializeComponent();
-        DataContext = new InformationModel();
-        // Registers this panel so MediaManager.InfoVisibility can show, hide and read it.
-        IInformationControl.Attach(this);
-    }
-
-    ~InformationControl()
-    {
-        IInformationControl.Detach(this);
+        // While loaded, this panel is registered so MediaManager.InfoVisibility can show, hide and
+        // read it, and its model follows the manager; both are let go when it is unloaded.
+        Loaded += (_, _) =>
+        {
+            DataContext = new InformationModel();
+            IInformationControl.Attach(this);
+        };
+        Unloaded += (_, _) =>
+        {
+            ((InformationModel)DataContext).Dispose();
+            IInformationControl.Detach(this);
+        };
     }
 
     /// <summary>

@@ -2,12 +2,13 @@ namespace Unosquare.FFME.Windows.ViewModels;
 
 using Common;
 using CommunityToolkit.Mvvm.ComponentModel;
+using System;
 using System.Timers;
 
 /// <summary>
 /// Provides access to the currently opened media details.
 /// </summary>
-internal sealed partial class InformationModel : ObservableObject
+internal sealed partial class InformationModel : ObservableObject, IDisposable
 {
     /// <summary>
     /// Generated as the observable FrameRate property; taken from the manager every second.
@@ -38,18 +39,20 @@ internal sealed partial class InformationModel : ObservableObject
     public InformationModel()
     {
         // The handler is attached to a static event, so the manager holds this instance alive
-        // until the handler is removed.
+        // until Dispose removes the handler.
         MediaManager.OnMediaChanged += MediaManager_OnMediaChanged;
         m_updateTimer.Elapsed += UpdateDynamicProperties;
         m_updateTimer.Start();
+        MediaManager_OnMediaChanged(null);
     }
 
     /// <summary>
-    /// Finalizes an instance of the <see cref="InformationModel"/> class.
+    /// Stops following the manager, so the instance can be collected.
     /// </summary>
-    ~InformationModel()
+    public void Dispose()
     {
         MediaManager.OnMediaChanged -= MediaManager_OnMediaChanged;
+        m_updateTimer.Dispose();
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 namespace Unosquare.FFME
 {
     using System.Windows;
-    using System.Windows.Threading;
 
     /// <summary>
     /// Abstract class having control over module's appearance or perform animation.

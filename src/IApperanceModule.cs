@@ -2,7 +2,6 @@ namespace Unosquare.FFME
 {
     using System.Runtime.CompilerServices;
     using System.Windows;
-    using System.Windows.Threading;
 
     /// <summary>
     /// Interface for elements on the View which player and the ApperanceManager can deal with dynamically.

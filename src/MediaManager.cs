@@ -12,7 +12,6 @@ namespace Unosquare.FFME
     using System.Threading.Tasks;
     using System.Timers;
     using System.Windows;
-    using System.Windows.Controls;
     using Windows;
 
     /// <summary>

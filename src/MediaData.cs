@@ -228,11 +228,11 @@ namespace Unosquare.FFME
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public MediaData DeepCopy(string userAgent = null)
         {
-            var r = new MediaData(userAgent ?? UserAgent);
+            var copy = new MediaData(userAgent ?? UserAgent);
             // UserAgent is kept from the constructor because Overwrite only copies it when asked.
             // All fields are strings or ints, so the copy shares no mutable state.
-            r.Overwrite(this);
-            return r;
+            copy.Overwrite(this);
+            return copy;
         }
 
         public void Overwrite(MediaData with, bool overwriteUserAgent = false)

@@ -504,12 +504,12 @@ namespace Unosquare.FFME
                         AudioBitRateBuffer.Sum() * frequency;
                     m_instance.DroppedFrameCount = m_LastPictureNumber - (m_TotalFrameCount + m_FrameCount);
 
-                    var buffer = VideoBitRateBuffer.Count > 0 ? VideoBitRateBuffer.Average() * frequency : 0d;
-                    m_instance.VideoBitRate = buffer;
-                    if (buffer > 0d)
+                    var videoBitRate = VideoBitRateBuffer.Count > 0 ? VideoBitRateBuffer.Average() * frequency : 0d;
+                    m_instance.VideoBitRate = videoBitRate;
+                    if (videoBitRate > 0d)
                     {
-                        m_instance.MinimalBitrate = double.IsNaN(m_MinimalBitrate) ? buffer : Math.Min(m_MinimalBitrate, buffer);
-                        m_instance.MaximalBitrate = double.IsNaN(m_MaximalBitrate) ? buffer : Math.Max(m_MaximalBitrate, buffer);
+                        m_instance.MinimalBitrate = double.IsNaN(m_MinimalBitrate) ? videoBitRate : Math.Min(m_MinimalBitrate, videoBitRate);
+                        m_instance.MaximalBitrate = double.IsNaN(m_MaximalBitrate) ? videoBitRate : Math.Max(m_MaximalBitrate, videoBitRate);
                     }
                 }
                 else

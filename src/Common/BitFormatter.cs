@@ -153,13 +153,11 @@ public sealed class BitFormatter : AbstractConverter<BitFormatter>
     /// <inheritdoc cref="Convert(object, Type, object, CultureInfo)" />
     public override object Convert(object value, Type targetType, object format, CultureInfo culture)
     {
-        // The local names are swapped: bits holds the chosen unit and units holds the scaled
-        // number.
-        var bits = ConvertToUnits(System.Convert.ToDouble(value, CultureInfo.InvariantCulture), out var units, 2);
+        var units = ConvertToUnits(System.Convert.ToDouble(value, CultureInfo.InvariantCulture), out var output, 2);
 
         // Plain bits are printed with no decimals and larger units with two, for example "2.86
         // Mbits/s".
-        return GetSuffix(bits) == "bits/s" ? $"{units:0} {GetSuffix(bits)}" : $"{units:0.00} {GetSuffix(bits)}";
+        return GetSuffix(units) == "bits/s" ? $"{output:0} {GetSuffix(units)}" : $"{output:0.00} {GetSuffix(units)}";
     }
 
     /// <inheritdoc cref="Convert(object, Type, object, CultureInfo)" />

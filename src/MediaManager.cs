@@ -148,7 +148,7 @@ namespace Unosquare.FFME
 
         public static T GetModule<T>()
             where T : IApperanceModule
-            => AllModulesInternal.TryGetValue(typeof(T), out var module) == true ? (T)module : default;
+            => AllModulesInternal.TryGetValue(typeof(T), out var module) ? (T)module : default;
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static void ToggleInfo() => InfoVisibility = InfoVisibility switch
@@ -674,7 +674,7 @@ namespace Unosquare.FFME
                     return stream;
                 }
 
-                iterator = iterator + 1;
+                iterator++;
             }
 
             return null;
@@ -704,7 +704,7 @@ namespace Unosquare.FFME
             AllMediaInternal.Remove(element);
             OptionsBuffer.Remove(element);
 
-            SelectedMedia = AllMediaInternal?.Count == 0 ?
+            SelectedMedia = AllMediaInternal.Count == 0 ?
                 null : AllMediaInternal[AllMediaInternal.Count - 1];
         }
 
